@@ -24,14 +24,14 @@ public class LevMgeCtrl : MonoBehaviour {
 
     void OnBtnDown(GameObject go)
     {
-        SetVelue();
+        SetValue();
         gameObject.SetActive(false);
         gCtrl.gameObject.SetActive(true);
     }
     /// <summary>
     /// Every label must hold an integer, or int.Parse throws and the panel stays open.
     /// </summary>
-    void SetVelue()
+    void SetValue()
     {
         lMge.ridus = int.Parse(ridus.text);
         lMge.speed = int.Parse(speed.text);

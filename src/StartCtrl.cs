@@ -68,10 +68,10 @@ public class StartCtrl : MonoBehaviour
         AudioCtrl._instance.PlayBtnSound(1);
         AudioCtrl._instance.ChangeIsSoundOff();
         // Runs after the toggle so the icon shows the new sound state.
-        UpdateSouneIcon();
+        UpdateSoundIcon();
     }
 
-    void UpdateSouneIcon()
+    void UpdateSoundIcon()
     {
         if (AudioCtrl._instance.isSoundOff)
         {
@@ -90,7 +90,7 @@ public class StartCtrl : MonoBehaviour
 
         score = PlayerPrefs.GetInt(scoreKey, 0);
         UpdateShow();
-        UpdateSouneIcon();
+        UpdateSoundIcon();
     }
 
     public void UpdateScore(int _score)

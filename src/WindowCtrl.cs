@@ -65,7 +65,7 @@ public class WindowCtrl : MonoBehaviour
         Destroy(gameObject);
         window_2.InitGame(1);
 
-        CountGameShowVido();
+        CountGameShowVideo();
     }
 
     void ReturnStartWindow()
@@ -76,13 +76,13 @@ public class WindowCtrl : MonoBehaviour
         window_1.gameObject.SetActive(true);
         window_1.InitWindow();
 
-        CountGameShowVido();
+        CountGameShowVideo();
     }
 
     /// <summary>
     /// 统计游戏局数，进行特定场数播放视频
     /// </summary>
-    void CountGameShowVido()
+    void CountGameShowVideo()
     {
         // Every fifth finished round, whether by restart or timeout, shows a video and resets the
         // count.
