@@ -27,9 +27,9 @@ public class WindowCtrl : MonoBehaviour
 
     private void Start()
     {
-        // Handler names are swapped relative to the fields. Btn shows a video and Btn_1 restarts
-        // at level 1.
-        UIEventListener.Get(btn_1).onClick = ONBtn_2Down;
+        // The handlers are named after the buttons, not the fields: Btn shows a video and Btn_1
+        // restarts at level 1.
+        UIEventListener.Get(btn_1).onClick = OnBtnDown;
         UIEventListener.Get(btn_2).onClick = OnBtn_1Down;
 
         InitWindow();
@@ -41,7 +41,7 @@ public class WindowCtrl : MonoBehaviour
         StartCoroutine("ICountDown");
     }
 
-    void ONBtn_2Down(GameObject go)
+    void OnBtnDown(GameObject go)
     {
         AudioCtrl._instance.PlayBtnSound(1);
         InitMVSDK._instance.ShowVideo(true);
