@@ -58,12 +58,12 @@ public class AudioCtrl : MonoBehaviour {
     /// Pauses the background music and plays an effect once; with Isreturn the music resumes after
     /// the effect ends.
     /// </summary>
-    public void PlaySound(int sound_1, bool Isreturn=false)
+    public void PlaySound(int sound, bool Isreturn=false)
     {
         // Stops an earlier ChangeAudio so two waiters never unpause the music at different times.
         StopAllCoroutines();
         audio_1.Pause();
-        PlayAudio_3(sound_1,false);
+        PlayAudio_3(sound,false);
         if(!Isreturn)return;
         StartCoroutine("ChangeAudio");
     }

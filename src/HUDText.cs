@@ -16,11 +16,11 @@ public class HUDText : MonoBehaviour {
     public void SetShow(string _str)
     {
         spr.spriteName = _str;
-        Move_1();
+        Move();
         DestroyItems();
     }
 
-    void Move_1()
+    void Move()
     {
         TweenAlpha ta = gameObject.AddComponent<TweenAlpha>();
         ta.from=1;

@@ -6,8 +6,8 @@ public class PauseWindow : MonoBehaviour
 
     GameObject btn_1;
     GameObject btn_2;
-    GameCtrl window_1;
-    StartCtrl window_2;
+    GameCtrl gameWindow;
+    StartCtrl startWindow;
 
     /// <summary>
     /// The lookups run in OnEnable, before Start, so both buttons exist when Start wires their
@@ -17,8 +17,8 @@ public class PauseWindow : MonoBehaviour
     {
         btn_1 = transform.Find("Btn_1").gameObject;
         btn_2 = transform.Find("Btn_2").gameObject;
-        window_1 = transform.parent.Find("GameWindow").GetComponent<GameCtrl>();
-        window_2 = transform.parent.Find("StartWindow").GetComponent<StartCtrl>();
+        gameWindow = transform.parent.Find("GameWindow").GetComponent<GameCtrl>();
+        startWindow = transform.parent.Find("StartWindow").GetComponent<StartCtrl>();
     }
 
     private void Start()
@@ -33,7 +33,7 @@ public class PauseWindow : MonoBehaviour
         // Restoring the time scale lets physics and Time.deltaTime run again after the window
         // closes.
         Time.timeScale = 1;
-        window_1.IsPause = false;
+        gameWindow.IsPause = false;
     }
 
     void OnBtn_2Down(GameObject go)
@@ -42,9 +42,9 @@ public class PauseWindow : MonoBehaviour
         Time.timeScale = 1;
         // Hides the game window and reinitializes the start window, which re-reads the saved best
         // score.
-        window_1.gameObject.SetActive(false);
-        window_2.gameObject.SetActive(true);
-        window_2.InitWindow();
+        gameWindow.gameObject.SetActive(false);
+        startWindow.gameObject.SetActive(true);
+        startWindow.InitWindow();
     }
 
 }

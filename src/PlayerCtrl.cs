@@ -18,7 +18,7 @@ public class PlayerCtrl : MonoBehaviour
     readonly float Dspeed = 50;   //减速度
     bool IsTime;
 
-    Vector3 point_1 = Vector3.zero;
+    Vector3 startPoint = Vector3.zero;
 
     private void Awake()
     {
@@ -59,7 +59,7 @@ public class PlayerCtrl : MonoBehaviour
                     AudioCtrl._instance.PlaySound(6, false);
                     ShowArrow();
                     speed = 100;
-                    point_1 = Input.GetTouch(0).position;
+                    startPoint = Input.GetTouch(0).position;
                     // StartTime is called once per shot. IsTime is cleared on launch and in
                     // InitBall.
                     if (!IsTime)
@@ -76,33 +76,33 @@ public class PlayerCtrl : MonoBehaviour
                 {
                     // v3 points from the current finger position back to the start point, so the
                     // arrow aims opposite to the drag.
-                    Vector3 v3 = point_1 - Input.mousePosition;
+                    Vector3 v3 = startPoint - Input.mousePosition;
                     float angle = Vector3.Angle(Vector3.up, v3);
                     // Vector3.Angle is unsigned (0 to 180). The cross product's z equals -v3.x, so
                     // aiming left gives a positive, counterclockwise angle.
                     angle *= Mathf.Sign(Vector3.Cross(Vector3.up, v3).z);
                     arrow.transform.localEulerAngles = new Vector3(0, 0, angle);
 
-                    float disY = Vector3.Distance(point_1, Input.mousePosition);
+                    float distance = Vector3.Distance(startPoint, Input.mousePosition);
 
 
                     // Drag length maps to power. 50 or less gives scale 0.3 and speed 100; 200 or
                     // more gives 1 and 250. Between them it is linear: 125 gives 0.3 + 75 * 0.7 /
                     // 150 = 0.65 and speed 175.
-                    if (disY <= 50)
+                    if (distance <= 50)
                     {
                         arrow.transform.Find("JT").localScale = new Vector3(1, 0.3f, 1);
                         speed = 100;
                     }
-                    else if (disY >= 200)
+                    else if (distance >= 200)
                     {
                         arrow.transform.Find("JT").localScale = new Vector3(1, 1, 1);
                         speed = 250;
                     }
                     else
                     {
-                        arrow.transform.Find("JT").localScale = new Vector3(1, 0.3f + (disY - 50) * 0.7f / 150, 1);
-                        speed = (int)disY + 50;
+                        arrow.transform.Find("JT").localScale = new Vector3(1, 0.3f + (distance - 50) * 0.7f / 150, 1);
+                        speed = (int)distance + 50;
                     }
                 }
             }

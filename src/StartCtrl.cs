@@ -26,8 +26,8 @@ public class StartCtrl : MonoBehaviour
     /// writes it, so both must use the same key.
     /// </summary>
     readonly string scoreKey = "Score";
-    readonly string SState_1 = "kaiqi";
-    readonly string SState_2 = "guanbi";
+    readonly string soundOnIcon = "kaiqi";
+    readonly string soundOffIcon = "guanbi";
     private void Awake()
     {
         _instance = this;
@@ -75,11 +75,11 @@ public class StartCtrl : MonoBehaviour
     {
         if (AudioCtrl._instance.isSoundOff)
         {
-            Btn_3.GetComponent<UISprite>().spriteName = SState_1;
+            Btn_3.GetComponent<UISprite>().spriteName = soundOnIcon;
         }
         else
         {
-            Btn_3.GetComponent<UISprite>().spriteName = SState_2;
+            Btn_3.GetComponent<UISprite>().spriteName = soundOffIcon;
         }
     }
 
