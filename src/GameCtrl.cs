@@ -543,7 +543,7 @@ public class GameCtrl : MonoBehaviour {
     }
     void CreateGoal()
     {
-        Instantiate(Resources.Load("Prefab/Goal") as GameObject, transform);
+        Instantiate(Resources.Load("Prefab/Goal"), transform);
     }
 
     void CreateHUD()
