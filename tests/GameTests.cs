@@ -1,4 +1,4 @@
-// One test a job of the game (../shared/JOBS.md), then the rules that the jobs rest on. Each plays
+// One test for each thing the game does, then the rules that those rest on. Each plays
 // through the scene that the start builds, by the commands a player types, from a fresh scene and a
 // fresh best score; engine state is global, so the tests run one at a time.
 using System;
